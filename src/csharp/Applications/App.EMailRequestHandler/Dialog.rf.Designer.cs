@@ -1,0 +1,25 @@
+using System;
+
+using B3;
+using B3.CoreKit;
+
+namespace App.EMailRequestHandlerApp {
+
+internal abstract class LocalizedStrings : StringManager {
+    
+    public static String Get(int id, String s) {
+        return StringManager.Get(typeof(LocalizedStrings), id, s);
+    }
+    
+    public static String Get(StringList langs, int id, String s) {
+        return StringManager.Get(langs, typeof(LocalizedStrings), id, s);
+    }
+    
+    public static String GetSL(int id, String s) {
+        return StringManager.GetSL(typeof(LocalizedStrings), id, s);
+    }
+    
+    protected LocalizedStrings() {
+    }
+}
+}
