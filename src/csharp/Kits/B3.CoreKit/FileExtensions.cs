@@ -1,0 +1,7 @@
+using System;
+
+namespace B3.CoreKit {
+public static class FileExtensions {
+    public const String ReviewPackage = "fltrev;bltrev";
+}
+}

@@ -1,0 +1,7 @@
+using System;
+using System.Collections.Generic;
+
+namespace B3 {
+public class StringList : List<String> {
+}
+}
