@@ -15,7 +15,8 @@ namespace EMailRequestHandler.Tests {
 // Plays the user: answers the windows that the program shows, in order, by clicking them.
 public class User {
     
-    private List<Func<Form, bool>> mSteps = new List<Func<Form, bool>>();
+    private List<KeyValuePair<Predicate<Form>, Action<Form>>> mSteps = new List<KeyValuePair<Predicate<Form>, Action<Form>>>();
+    private Exception mError;
     private int mNext;
     private List<String> mMessages = new List<String>();
     
@@ -26,14 +27,7 @@ public class User {
     
     // A window of the program's own: act on it.
     public User Use<T>(Action<T> action) where T : Form {
-        mSteps.Add(f => {
-            if (!(f is T)) {
-                return false;
-            }
-            action((T)f);
-            return true;
-        });
-        return this;
+        return Add(f => f is T, f => action((T)f));
     }
     
     // A message box or file dialog: click its button.
@@ -47,10 +41,7 @@ public class User {
     }
     
     private User Answer(String fileName, String button) {
-        mSteps.Add(f => {
-            if (f.GetType().Namespace != "System.Windows.Forms") {
-                return false;
-            }
+        return Add(f => f.GetType().Namespace == "System.Windows.Forms", f => {
             FieldInfo text = f.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
             
             if (text != null) {
@@ -60,8 +51,11 @@ public class User {
                 Find<ComboBox>(f, c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = fileName;
             }
             Find<Button>(f, b => b.Text == button).PerformClick();
-            return true;
         });
+    }
+    
+    private User Add(Predicate<Form> match, Action<Form> action) {
+        mSteps.Add(new KeyValuePair<Predicate<Form>, Action<Form>>(match, action));
         return this;
     }
     
@@ -82,7 +76,6 @@ public class User {
     // Starts the program as Main does, with the files as its command line, on a UI thread of its own,
     // and takes the steps as its windows show.
     public void Run(params String[] files) {
-        Exception error = null;
         Thread thread = new Thread(() => {
             DateTime end = DateTime.Now.AddSeconds(60);
             System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer();
@@ -96,8 +89,9 @@ public class User {
                         throw new TimeoutException("Step " + mNext + " was not taken.");
                     }
                 } catch (Exception ex) {
-                    error = error ?? ex;
-                    
+                    mError = mError ?? ex;
+                }
+                if (mError != null) {
                     foreach (Form it in new ArrayList(System.Windows.Forms.Application.OpenForms)) {
                         it.Close();
                     }
@@ -109,7 +103,7 @@ public class User {
                 new EMailRequestHandlerApplication().StartUpShared();
                 B3.AppKit.Application.Shared.RunEditor(new EMailRequestHandlerEditor(), files);
             } catch (Exception ex) {
-                error = error ?? ex;
+                mError = mError ?? ex;
             }
             timer.Dispose();
         });
@@ -117,8 +111,8 @@ public class User {
         thread.Start();
         thread.Join();
         
-        if (error != null) {
-            throw error;
+        if (mError != null) {
+            throw mError;
         }
         Assert.Equal(mSteps.Count, mNext);
     }
@@ -131,15 +125,19 @@ public class User {
                 top = it;
             }
         }
-        if (top == null || mNext == mSteps.Count) {
+        if (top == null || mNext == mSteps.Count || !mSteps[mNext].Key(top)) {
             return;
         }
-        // Taken before it acts: what it clicks may open the next window, answered by a nested tick.
-        ++mNext;
+        Action<Form> action = mSteps[mNext++].Value;
         
-        if (!mSteps[mNext - 1](top)) {
-            --mNext;
-        }
+        // Posted, not run in the tick: what it clicks may open a window that a later tick answers.
+        top.BeginInvoke((MethodInvoker)delegate {
+            try {
+                action(top);
+            } catch (Exception ex) {
+                mError = mError ?? ex;
+            }
+        });
     }
 }
 }
