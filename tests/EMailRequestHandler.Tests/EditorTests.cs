@@ -62,7 +62,9 @@ public class EditorTests : HandlerTest {
         String file = MakeFile("a.mcrequest", "<request><message>Topic returned</message>");
         User user = new User();
         
-        user.Answer("OK").Use<EMailRequestHandlerEditor>(e => {
+        // The window shows only after the file is handled.
+        user.Use<Form>(box => Assert.Empty(System.Linq.Enumerable.OfType<EMailRequestHandlerEditor>(
+                System.Windows.Forms.Application.OpenForms))).Answer("OK").Use<EMailRequestHandlerEditor>(e => {
             Assert.Contains("request", user.Messages[0]);
             Assert.Equal(user.Messages[0], e.TextBox.Text);
             e.Close();

@@ -153,7 +153,7 @@ public class OpenWithDialog : Dialog {
     }
     
     protected override void OnValidateInput(CancelEventArgs e) {
-        bool result = true;
+        bool result = false;
 
         base.OnValidateInput(e);
 
