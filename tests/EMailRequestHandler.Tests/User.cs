@@ -25,7 +25,7 @@ public class User {
         get { return mMessages; }
     }
     
-    // A window of the program's own: act on it.
+    // A window of type T: act on it.
     public User Use<T>(Action<T> action) where T : Form {
         return Add(f => f is T, f => action((T)f));
     }
