@@ -11,6 +11,7 @@ public abstract class HandlerTest : IDisposable {
     
     private static readonly String[] Apps = { "Contributor", "Contribute", "Flare", "Blaze" };
     
+    // Kept after the test: Mono's Save dialog reports a folder it has shown that is gone.
     protected readonly String mFolder = Path.Combine(Path.GetTempPath(), "handler-" + Guid.NewGuid().ToString("N"));
     
     protected HandlerTest() {

@@ -42,6 +42,7 @@ public class User {
     
     private User Answer(String fileName, String button) {
         return Add(f => f.GetType().Namespace == "System.Windows.Forms", f => {
+            // Mono's message box keeps its text in this field.
             FieldInfo text = f.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
             
             if (text != null) {
