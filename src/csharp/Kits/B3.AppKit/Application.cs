@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 
 namespace B3.AppKit {
@@ -40,7 +41,7 @@ public abstract class Application {
         RunEditor(editor, new ArraySegment<String>(args, 1, args.Length - 1));
     }
     
-    public void RunEditor(Editor editor, System.Collections.Generic.IList<String> files) {
+    public void RunEditor(Editor editor, IList<String> files) {
         editor.Init();
         
         if (!editor.StartupHidden) {
