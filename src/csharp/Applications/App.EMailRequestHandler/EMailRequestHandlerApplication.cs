@@ -37,9 +37,9 @@ public class EMailRequestHandlerApplication : B3.AppKit.Application {
         EMailRequestHandlerApplication app = new EMailRequestHandlerApplication();
         app.StartUpShared();
         
-        Editor app_rc = new EMailRequestHandlerEditor();
+        Editor editor = new EMailRequestHandlerEditor();
         
-        B3.AppKit.Application.Shared.RunEditor(app_rc);
+        B3.AppKit.Application.Shared.RunEditor(editor);
     }
 }
 }
