@@ -276,10 +276,10 @@ public class OpenWithDialog : Dialog {
                 UA.ConfirmOK();
             }
         } else if (mSave.Checked) {
-            IUrl result2 = SaveFile();
+            IUrl url = SaveFile();
             
-            if (result2 != null) {
-                mOpenUrl = result2;
+            if (url != null) {
+                mOpenUrl = url;
             } else {
                 e.Cancel = true;
             }
